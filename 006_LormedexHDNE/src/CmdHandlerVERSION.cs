@@ -1,0 +1,30 @@
+using System.Net.Sockets;
+
+namespace Lormedex.HDNE
+{
+	/// <summary>
+	/// Summary description for CmdHandlerVERSION.
+	/// </summary>
+	public class CmdHandlerVERSION : ICommandHandler
+	{
+		public CmdHandlerVERSION()
+		{
+		}
+
+		#region ICommandHandler Members
+
+		public string Command
+		{
+			get { return "VERSION"; }
+		}
+
+		public string Process(string nextText, Session session)
+		{
+			string ret = "2.1";
+
+			return ret;
+		}
+
+		#endregion
+	}
+}
