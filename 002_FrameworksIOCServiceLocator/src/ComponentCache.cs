@@ -48,6 +48,11 @@ namespace Frameworks.IOC.ServiceLocator
             return this.ContainsKey( componentName );
         }
 
+        public object GetInstance( string componentName )
+        {
+            return this[componentName].Instance;
+        }
+
         #endregion
 
 

@@ -112,7 +112,7 @@ namespace Frameworks.IOC.XmlSimplePath.DefaultProvider{
 			string compareValue = "";
 			bool result = false;
 
-			if(filter.FilterNodeType == FilterNodeType.InnerText)
+			if(filter.FilterNodeType == FilterNodeType.Text)
 			{
 				compareValue = xmlNode.InnerText;
 			}
@@ -121,9 +121,9 @@ namespace Frameworks.IOC.XmlSimplePath.DefaultProvider{
 				compareValue = ((XmlAttribute)xmlNode.Attributes[filter.AttributeName]).Value;
 			}
 
-			// A node passes when the regex result agrees with the compare type: Contains keeps
+			// A node passes when the regex result agrees with the compare type: Include keeps
 			// nodes whose value matches, any other type keeps nodes whose value does not match.
-			if(filter.Regex.Match(compareValue).Success == (filter.FilterCompareType == FilterCompareType.Contains))
+			if(filter.Regex.Match(compareValue).Success == (filter.FilterCompareType == FilterCompareType.Include))
 			{
 				result = true;
 			}

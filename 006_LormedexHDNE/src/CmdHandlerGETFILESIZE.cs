@@ -44,7 +44,7 @@ namespace Lormedex.HDNE
 		public string Process(string nextText, Session session)
 		{
 			string ret = "0";
-            string filePath = nextText.Substring( Command.Length );
+            string filePath = nextText.Substring( Command.Length ).Trim();
 
             if( _fileInfo == null ) 
                 _fileInfo = new FileInfo( filePath );

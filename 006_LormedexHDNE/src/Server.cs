@@ -146,7 +146,7 @@ namespace Lormedex.HDNE
         {
             _lastMsgTick = DateTime.Now.Ticks;
 
-            while( _accepting )
+            do
             {
                 TimeSpan ts = new TimeSpan( DateTime.Now.Ticks - _lastMsgTick );
 
@@ -157,7 +157,7 @@ namespace Lormedex.HDNE
                 }
                
                 Thread.Sleep(30000);
-            }
+            } while( _accepting );
         }
 
         /// <summary>

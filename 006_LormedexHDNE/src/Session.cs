@@ -82,7 +82,8 @@ namespace Lormedex.HDNE
 			while( ( recv = _client.Receive( _buffer ) ) != 0 )
 			{
 				msgStr = Encoding.ASCII.GetString( _buffer, 0, recv );
-                msgStr = msgStr.Replace( System.Environment.NewLine, "" );
+                msgStr = msgStr.Replace( "\r\n", "" );
+                ret = "ERROR";
 
                 if( msgStr.IndexOf( "NOOP" ) == -1 )
                 {
