@@ -151,6 +151,12 @@ namespace Lormedex.HDNE
 
 		public void AddLogMsg( string message )
 		{
+			// The server's threads log too: the text box is changed on the window's own thread
+			if( InvokeRequired )
+			{
+				BeginInvoke( new Action<string>( AddLogMsg ), message );
+				return;
+			}
 			txtLog.Text += message + System.Environment.NewLine;
 			txtLog.Select( txtLog.Text.Length, 0 );
 			txtLog.ScrollToCaret();

@@ -30,7 +30,7 @@ namespace HDNE.Tests
 				Thread thread = new Thread( () => main.Invoke( null, new object[] { new string[0] } ) );
 				thread.IsBackground = true;
 				thread.Start();
-				WaitFor( () => ( form = (Form)_panel.GetValue( null ) ) != null && !form.IsDisposed && form.Visible );
+				WaitFor( () => ( form = (Form)_panel.GetValue( null ) ) != null && !form.IsDisposed && form.IsHandleCreated && form.Visible );
 			}
 			return form;
 		}
@@ -94,8 +94,7 @@ namespace HDNE.Tests
 
 		private static string TempFile()
 		{
-			string file = Path.Combine( Path.GetTempPath(), Guid.NewGuid() + ".ts" );
-			return file;
+			return Path.Combine( Path.GetTempPath(), Guid.NewGuid() + ".ts" );
 		}
 
 		[Fact]
@@ -111,10 +110,10 @@ namespace HDNE.Tests
 		{
 			Form form = Listening();
 			Assert.NotNull( Server.Plugin );
-			Assert.Contains( "HDNE Capture Plugin created and initialized", Log( form ) );
-			Assert.Contains( "HDNE Server: Listening on port - " + Port(), Log( form ) );
 			using( Client client = new Client() )
 				Assert.Equal( "2.1", client.Send( "VERSION" ) );
+			Assert.Contains( "HDNE Capture Plugin created and initialized", Log( form ) );
+			Assert.Contains( "HDNE Server: Listening on port - " + Port(), Log( form ) );
 		}
 
 		[Fact]
