@@ -13,7 +13,7 @@ namespace Frameworks.Exceptions
 			get
 			{
 				// Reports the base message in angle brackets after a type-name prefix.
-				return Source.GetType().ToString() + ": <" + base.Message + ">";
+				return GetType().ToString() + ": <" + base.Message + ">";
 			}
 		}
 	}

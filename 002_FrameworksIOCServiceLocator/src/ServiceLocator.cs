@@ -48,7 +48,7 @@ namespace Frameworks.IOC.ServiceLocator
 
         public static ServiceLocator GetInstance( )
         {
-            // Init runs only until the bootstrap assembly has loaded; once set, later calls,
+            // Init runs only until it has once completed; after that, later calls,
             // including GetInstance with a new file, return the existing instance without
             // reinitialising.
             if( _serviceLocator._initialContextAssembly == null )
@@ -117,10 +117,10 @@ namespace Frameworks.IOC.ServiceLocator
             if ( log.IsInfoEnabled )    log.Info( "ClassName:" + className );
             if ( log.IsInfoEnabled )    log.Info( "BootStrapInfo:" + contextConfig );
 
-            // The field is set before the type lookup and context load, so a failure after this
-            // line still leaves GetInstance treating the locator as initialised.
-            _initialContextAssembly = Assembly.LoadFrom( assemblyFile );
-            Type assemblyType = _serviceLocator._initialContextAssembly.GetType( className, true );
+            // The field is set only once the context has loaded, so after a failure the next
+            // GetInstance runs Init again.
+            Assembly initialContextAssembly = Assembly.LoadFrom( assemblyFile );
+            Type assemblyType = initialContextAssembly.GetType( className, true );
 
             _initialContext = (IInitialContext)Activator.CreateInstance( assemblyType );
 
@@ -131,6 +131,7 @@ namespace Frameworks.IOC.ServiceLocator
             IOptions properties = GetOptionPackage( packageName );
         
             _initialContext.SetProperties( properties ); 
+            _initialContextAssembly = initialContextAssembly;
         }
 
         public object Discover( string componentName )

@@ -118,6 +118,9 @@ namespace Frameworks.IOC.XmlSimplePath.DefaultProvider{
 			}
 			else
 			{
+				// A node without the attribute fails the filter.
+				if(xmlNode.Attributes[filter.AttributeName] == null)
+					return result;
 				compareValue = ((XmlAttribute)xmlNode.Attributes[filter.AttributeName]).Value;
 			}
 

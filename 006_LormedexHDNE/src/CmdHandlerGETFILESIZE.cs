@@ -55,7 +55,7 @@ namespace Lormedex.HDNE
             }
 
             _fileInfo.Refresh();
-            _fileSize = _fileInfo.Length;
+            _fileSize = _fileInfo.Exists ? _fileInfo.Length : 0;
 
             if( _fileSize == 0 )
                 _fileSize = 200;

@@ -133,6 +133,9 @@ namespace Lormedex.HDNE
 
         public void StartAsync()
         {
+            if( _accepting )
+                return;
+
             Thread start = new Thread( new ThreadStart( Start ) );
             start.Name = "TCP Listener Thread";
             start.Start();
@@ -150,7 +153,7 @@ namespace Lormedex.HDNE
             {
                 TimeSpan ts = new TimeSpan( DateTime.Now.Ticks - _lastMsgTick );
 
-                if( ts.Minutes > 5 )
+                if( ts.TotalMinutes > 5 )
                 {
 					Container.AddLogMsg( "Haven't received a Sage Message in 5 minutes - stopping recording" );
                     Plugin.Stop();

@@ -76,6 +76,7 @@ namespace HDNE.Tests
 
 			public Client()
 			{
+				_tcp.ReceiveTimeout = 10000;
 				_reader = new StreamReader( _tcp.GetStream() );
 			}
 
@@ -110,6 +111,11 @@ namespace HDNE.Tests
 		{
 			Form form = Listening();
 			Assert.NotNull( Server.Plugin );
+			// A second click while listening changes nothing.
+			TcpListener listener = Server.GetInstance().TcpListener;
+			Click( form, "btnStart" );
+			Thread.Sleep( 1000 );
+			Assert.Same( listener, Server.GetInstance().TcpListener );
 			using( Client client = new Client() )
 				Assert.Equal( "2.1", client.Send( "VERSION" ) );
 			Assert.Contains( "HDNE Capture Plugin created and initialized", Log( form ) );
@@ -133,6 +139,7 @@ namespace HDNE.Tests
 				Assert.Equal( size, client.Send( "GET_FILE_SIZE " + file ) );
 				Assert.Equal( size, client.Send( "GET_SIZE " + file ) );
 				Assert.Equal( "200", client.Send( "GET_FILE_SIZE " + empty ) );
+				Assert.Equal( "200", client.Send( "GET_FILE_SIZE " + TempFile() ) );
 				Assert.Equal( "OK", client.Send( "SWITCH 7|" + file2 ) );
 				Assert.Equal( "Channel: 7" + Environment.NewLine, File.ReadAllText( file2 ) );
 				Assert.Equal( "OK", client.Send( "STOP" ) );

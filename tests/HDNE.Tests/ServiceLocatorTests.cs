@@ -34,7 +34,7 @@ namespace HDNE.Tests
 
 			Assert.IsAssignableFrom<IPlugin>( plugin );
 			Assert.Same( plugin, Locator().Discover( "HDNE.BDACapture" ) );
-			Assert.Contains( "Could not find Ref named:Nope", Assert.Throws<GenericException>( () => Locator().Discover( "Nope" ) ).Message );
+			Assert.Equal( "Frameworks.Exceptions.GenericException: <Could not find Ref named:Nope>", Assert.Throws<GenericException>( () => Locator().Discover( "Nope" ) ).Message );
 		}
 	}
 }

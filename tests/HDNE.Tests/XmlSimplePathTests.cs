@@ -12,7 +12,7 @@ namespace HDNE.Tests
 		{
 			XmlDocument doc = new XmlDocument();
 			doc.LoadXml( "<root><a><b id='1' kind='x'>one</b><b id='2' kind='y'>two<c>deep</c></b></a>"
-				+ "<a><b id='3' kind='x'>three</b></a><B>upper<b>inner</b></B></root>" );
+				+ "<a><b id='3' kind='x'>three</b></a><B>upper<b>inner</b></B><a><b id='4'>four</b></a></root>" );
 			XmlSimplePathProvider provider = new XmlSimplePathProvider( doc.DocumentElement );
 			provider.SetPath( path );
 			return provider;
@@ -29,7 +29,7 @@ namespace HDNE.Tests
 		[Fact]
 		public void PathSkipsEmptySegmentsAndAnswersNullWhenNothingMatches()
 		{
-			Assert.Equal( "123", Ids( Provider( "/a//b/" ).SelectNodePath() ) );
+			Assert.Equal( "1234", Ids( Provider( "/a//b/" ).SelectNodePath() ) );
 			Assert.Null( Provider( "a/z" ).SelectNodePath() );
 			Assert.Null( Provider( "" ).SelectNodePath() );
 		}
@@ -64,14 +64,14 @@ namespace HDNE.Tests
 			provider.AddFilter( new Filter( "c", new Regex( "deep" ), FilterCompareType.Exclude ) );
 			Assert.Null( provider.SelectNodes() );
 
-			Assert.Equal( "123", Ids( Provider( "a/b" ).SelectNodes() ) );
+			Assert.Equal( "1234", Ids( Provider( "a/b" ).SelectNodes() ) );
 		}
 
 		[Fact]
 		public void TagLookupsIgnoreCaseAndFindNestedTags()
 		{
 			XmlNodeList tags = Provider( "" ).SelectByNodeTag( "b" );
-			Assert.Equal( 5, tags.Count );
+			Assert.Equal( 6, tags.Count );
 			Assert.Equal( "B", tags[3].Name );
 			Assert.Equal( "inner", tags[4].InnerText );
 			Assert.Equal( "1", Ids( Provider( "" ).SelectByNodeTagValue( "B", "ONE" ) ) );
