@@ -141,10 +141,10 @@ namespace Frameworks.IOC.XmlSimplePath.DefaultProvider{
 		{
 			XmlNodeListImpl selectedNodeList = null;
 			XmlNodeListImpl resultNodeList = new XmlNodeListImpl();
-			XmlNodeListImpl tmpNodeList;
+			XmlNodeListImpl childPathNodeList;
 			bool contained;
 
-			int failedFilterNumber;
+			int passedFilterNumber;
 
 			// One selector is reused for every child-path filter. SetPath clears both its tag path
 			// and its filter list, so it only walks the path and never filters.
@@ -158,7 +158,7 @@ namespace Frameworks.IOC.XmlSimplePath.DefaultProvider{
 			{
 				foreach(XmlNode node in selectedNodeList)
 				{
-					failedFilterNumber = 0;
+					passedFilterNumber = 0;
 					
 					foreach(Filter filter in _filters)
 					{
@@ -169,13 +169,13 @@ namespace Frameworks.IOC.XmlSimplePath.DefaultProvider{
 						{
 							childPathSelector.SetNode(node);
 							childPathSelector.SetPath(filter.ChildPath);
-							tmpNodeList = (XmlNodeListImpl)childPathSelector.SelectNodePath();
+							childPathNodeList = (XmlNodeListImpl)childPathSelector.SelectNodePath();
 
 							contained = false;
 
-							if(tmpNodeList != null)
+							if(childPathNodeList != null)
 							{
-								foreach(XmlNode childNode in tmpNodeList)
+								foreach(XmlNode childNode in childPathNodeList)
 								{
 									if(FilterNode(childNode,filter))
 									{
@@ -186,19 +186,19 @@ namespace Frameworks.IOC.XmlSimplePath.DefaultProvider{
 							}
 							
 							if(contained)
-								failedFilterNumber+=1;
+								passedFilterNumber+=1;
 						}
 						else
 						{
 							if(FilterNode(node,filter))
-								failedFilterNumber+=1;
+								passedFilterNumber+=1;
 						}
 						
 					}
 
 
 					//按所有过滤条件都过滤才算是想要的节点
-					if(failedFilterNumber == _filters.Count)
+					if(passedFilterNumber == _filters.Count)
 					{
 						resultNodeList.AddNode(node);
 					}
@@ -242,18 +242,18 @@ namespace Frameworks.IOC.XmlSimplePath.DefaultProvider{
 			}
 		}
 
-		private void NodeTraversal2(XmlNodeListImpl selectedNodeList,XmlNode xmlNode,string pattern)
+		private void DescendantTraversal(XmlNodeListImpl selectedNodeList,XmlNode xmlNode,string tag)
 		{
 			foreach(XmlNode childNode in xmlNode.ChildNodes)
 			{
 				// The match ignores case, and the search goes on below a matching node, so nested
 				// tags with the same name are all returned, parents before children.
-				if(childNode.Name.ToLower() == pattern.ToLower())
+				if(childNode.Name.ToLower() == tag.ToLower())
 				{
 					selectedNodeList.AddNode(childNode);
 				}
 
-				NodeTraversal2(selectedNodeList,childNode,pattern);
+				DescendantTraversal(selectedNodeList,childNode,tag);
 			}
 		}
 
@@ -266,7 +266,7 @@ namespace Frameworks.IOC.XmlSimplePath.DefaultProvider{
 		public XmlNodeList SelectByNodeTag(string tag)
 		{
 			XmlNodeListImpl selectedNodeList = new XmlNodeListImpl();
-			NodeTraversal2(selectedNodeList,_xmlNode,tag);
+			DescendantTraversal(selectedNodeList,_xmlNode,tag);
 
 			// This returns an empty list rather than null when nothing matches, unlike
 			// SelectNodePath.
@@ -278,7 +278,7 @@ namespace Frameworks.IOC.XmlSimplePath.DefaultProvider{
 			XmlNodeListImpl selectedNodeList = new XmlNodeListImpl();
 			XmlNodeListImpl resultNodeList = new XmlNodeListImpl();
 
-			NodeTraversal2(selectedNodeList,_xmlNode,tag);
+			DescendantTraversal(selectedNodeList,_xmlNode,tag);
 
 			foreach(XmlNode resultNode in selectedNodeList)
 			{
