@@ -73,7 +73,7 @@ namespace Frameworks.IOC.ServiceLocator.DefaultProvider
 			{
 				_simplePath.AppendNodePath("ServiceLocator");
 				_simplePath.AppendNodePath(refType);
-				refNode = (XmlNode)_simplePath.FirstByAttribute("Name", componentContext.Name);
+				refNode = _simplePath.FirstByAttribute("Name", componentContext.Name);
 
 				if (refNode == null)
 				{
@@ -84,7 +84,7 @@ namespace Frameworks.IOC.ServiceLocator.DefaultProvider
 			{
 				_simplePath.AppendNodePath("ServiceLocator");
 				_simplePath.AppendNodePath(refType);
-				refNode = (XmlNode)_simplePath.FirstByAttribute("Name", componentContext.BaseName);
+				refNode = _simplePath.FirstByAttribute("Name", componentContext.BaseName);
 
 				if (refNode == null)
 				{
@@ -239,7 +239,7 @@ namespace Frameworks.IOC.ServiceLocator.DefaultProvider
 			_simplePath.AppendNodePath("OptionPackage");
 
 			// A missing package yields null here, passed on to BindOptions.
-			XmlNode optionPackageNode = (XmlNode)_simplePath.FirstByAttribute("Name", packageName);
+			XmlNode optionPackageNode = _simplePath.FirstByAttribute("Name", packageName);
 
 			BindOptions(options, optionPackageNode);
 		}

@@ -54,7 +54,7 @@ namespace Frameworks.IOC.XmlSimplePath.DefaultProvider{
 		/// <returns></returns>
 		public XmlNodeList SelectByAttribute(string attribute,string value)
 		{
-			XmlNodeListImpl selectedNodeList = (XmlNodeListImpl)SelectNodePath();
+			XmlNodeList selectedNodeList = SelectNodePath();
 			XmlNodeListImpl resultList = new XmlNodeListImpl();
 
 			if(selectedNodeList != null)
@@ -62,7 +62,7 @@ namespace Frameworks.IOC.XmlSimplePath.DefaultProvider{
 				foreach(XmlNode node in selectedNodeList)
 				{
 					// The attribute value must equal the given value exactly, including case.
-					if(node.Attributes[attribute] != null  && ((XmlAttribute)node.Attributes[attribute]).Value == value)
+					if(node.Attributes[attribute] != null  && node.Attributes[attribute].Value == value)
 					{
 						resultList.AddNode(node);
 					}
@@ -121,7 +121,7 @@ namespace Frameworks.IOC.XmlSimplePath.DefaultProvider{
 				// A node without the attribute fails the filter.
 				if(xmlNode.Attributes[filter.AttributeName] == null)
 					return result;
-				compareValue = ((XmlAttribute)xmlNode.Attributes[filter.AttributeName]).Value;
+				compareValue = xmlNode.Attributes[filter.AttributeName].Value;
 			}
 
 			// A node passes when the regex result agrees with the compare type: Include keeps
@@ -141,7 +141,7 @@ namespace Frameworks.IOC.XmlSimplePath.DefaultProvider{
 		{
 			XmlNodeListImpl selectedNodeList = null;
 			XmlNodeListImpl resultNodeList = new XmlNodeListImpl();
-			XmlNodeListImpl childPathNodeList;
+			XmlNodeList childPathNodeList;
 			bool contained;
 
 			int passedFilterNumber;
@@ -169,7 +169,7 @@ namespace Frameworks.IOC.XmlSimplePath.DefaultProvider{
 						{
 							childPathSelector.SetNode(node);
 							childPathSelector.SetPath(filter.ChildPath);
-							childPathNodeList = (XmlNodeListImpl)childPathSelector.SelectNodePath();
+							childPathNodeList = childPathSelector.SelectNodePath();
 
 							contained = false;
 

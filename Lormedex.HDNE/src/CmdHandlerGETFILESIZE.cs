@@ -43,7 +43,6 @@ namespace Lormedex.HDNE
 
 		public string Process(string nextText, Session session)
 		{
-			string ret = "0";
             string filePath = nextText.Substring( Command.Length ).Trim();
 
             if( _fileInfo == null ) 
@@ -60,9 +59,7 @@ namespace Lormedex.HDNE
             if( _fileSize == 0 )
                 _fileSize = 200;
 
-            ret = _fileSize.ToString();
-
-            return ret;
+            return _fileSize.ToString();
 		}
 
 		#endregion

@@ -20,9 +20,7 @@ namespace Lormedex.HDNE
 
 		public string Process(string nextText, Session session)
 		{
-			string ret = "OK";
-
-			return ret;
+			return "OK";
 		}
 
 		#endregion

@@ -20,9 +20,7 @@ namespace Lormedex.HDNE
 
 		public string Process(string nextText, Session session)
 		{
-			string ret = "2.1";
-
-			return ret;
+			return "2.1";
 		}
 
 		#endregion
